@@ -44,8 +44,8 @@ namespace makeBDAV
 						if (def_line.Contains("OUT_DIR:")) {
 							WORK = def_line.Substring("OUT_DIR:".Length);
 							WORK = WORK.Trim();
-							if (!WORK.EndsWith(@"\"))  {
-								WORK += @"\";
+							if (!WORK.EndsWith(Path.DirectorySeparatorChar))  {
+								WORK += Path.DirectorySeparatorChar;
 							}
 						}
 
@@ -60,7 +60,7 @@ namespace makeBDAV
 			}
 			else {
 				WORK = Path.GetDirectoryName(args[0]);
-				if (!WORK.EndsWith(@"\"))  WORK += @"\";
+				if (!WORK.EndsWith(Path.DirectorySeparatorChar))  WORK += Path.DirectorySeparatorChar;
 			}
 			Console.WriteLine(@"-------------------------------
 ");
@@ -85,9 +85,9 @@ namespace makeBDAV
 					return 1;
 				}
 				
-				if (!Directory.Exists(WORK + @"BDAV\STREAM")) {
+				if (!Directory.Exists(Path.Combine(WORK, "BDAV", "STREAM"))) {
 					try {
-						Directory.CreateDirectory(WORK + @"BDAV\STREAM");
+						Directory.CreateDirectory(Path.Combine(WORK, "BDAV", "STREAM"));
 					}
 					catch (Exception ex) {
 						Console.WriteLine(ex.Message);
@@ -107,7 +107,7 @@ namespace makeBDAV
 								mi_Process.WaitForExit();
 								int exitcode = mi_Process.ExitCode;
 								mi_Process = null;
-								string dest = string.Format("{0}{1:00000}{2}", WORK + @"BDAV\STREAM\", LINE_NO, ".m2ts");
+								string dest = string.Format("{0}{1:00000}{2}", Path.Combine(WORK, "BDAV", "STREAM") + Path.DirectorySeparatorChar, LINE_NO, ".m2ts");
 								Console.WriteLine("Copying...{0}", ss[0]);
 								try {
 									File.Copy(ss[0], dest, true);
