@@ -105,7 +105,6 @@ namespace makeBDAV
 								ProcessStartInfo psi = new ProcessStartInfo(HOME + "chotBDAV.exe", string.Format("\"{0}\" \"{1}\" {2}", ss[0], WORK + "BDAV", LINE_NO));
 								mi_Process = Process.Start(psi);
 								mi_Process.WaitForExit();
-								int exitcode = mi_Process.ExitCode;
 								mi_Process = null;
 								string dest = string.Format("{0}{1:00000}{2}", Path.Combine(WORK, "BDAV", "STREAM") + Path.DirectorySeparatorChar, LINE_NO, ".m2ts");
 								Console.WriteLine("Copying...{0}", ss[0]);
