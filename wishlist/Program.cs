@@ -8,7 +8,7 @@ namespace wishlist {
 			}
 
 			TARGET = System.IO.Path.GetDirectoryName(args[0]);
-			TARGET = TARGET.Insert(TARGET.Length, System.IO.Path.DirectorySeparatorChar + "wishlist.txt");
+			TARGET += System.IO.Path.DirectorySeparatorChar + "wishlist.txt";
 
 			System.IO.StreamWriter file;
 
